@@ -304,7 +304,7 @@ namespace ScanUtilityLauncher.ViewModels
             string webManualTyp = selectedDisplayName.WebManualTyp;
             // OpenSubKey returns null when the key does not exist, and then nothing is written;
             // the key is never created here.
-            RegistryKey componCommon = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Canon\IJ Scan Utility", true);
+            RegistryKey componCommon = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Selnevel\IJ Scan Utility", true);
 
             if (componCommon != null)
             {
@@ -661,7 +661,7 @@ namespace ScanUtilityLauncher.ViewModels
             // under the viewer's registry key.
             string manualName = model.getManualName(currentDevice.DisplayName);
 
-            string keyPath = @"SOFTWARE\Canon\Easy Guide Viewer\" + manualName;
+            string keyPath = @"SOFTWARE\Selnevel\Easy Guide Viewer\" + manualName;
             try
             {
                 // Opened read-only under the local machine hive; a missing subkey or value makes
