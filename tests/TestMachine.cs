@@ -41,7 +41,7 @@ namespace ScanUtilityLauncher.Tests
         public string PreferencesFolder { get; }
         public string UtilityLog { get; }
         public string Utility { get; }
-        public string ShownMessage { get; private set; }
+        public string ShownMessage { get; set; }
 
         /// <summary>
         /// The names that ISE lists.
