@@ -5,7 +5,7 @@ namespace ScanUtilityLauncher.ViewModels.Commons
     /// <summary>
     /// Message window viewmodel class: the view puts up a modal message window on ShowDialogEvent.
     /// </summary>
-    public class MessageWindowViewModel : ViewModelBase
+    public class MessageWindowViewModel
     {
         /// <summary>
         /// Message text.
