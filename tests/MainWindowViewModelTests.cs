@@ -174,19 +174,23 @@ namespace ScanUtilityLauncher.Tests
         }
 
         [Fact]
-        public void ScanAndPreferences_WhileTheUtilityRuns_SaySoAndStartNothing()
+        public void ScanAndPreferences_WhileTheUtilityRuns_SaySoAndStartNothingNorWait()
         {
             using (var machine = TwoDevices())
             {
                 var viewModel = machine.Start();
+                bool waiting = false;
+                viewModel.ShowSubWindowEvent = (sender, e) => waiting = true;
                 using (HoldUtilityMutex())
                 {
                     Press(viewModel.AutoButton);
                     Assert.Equal("The scan utility is already running.", machine.ShownMessage);
+                    Assert.False(waiting);
                     machine.ShownMessage = null;
                     Press(viewModel.PreferencesButton);
                     Assert.Equal("The scan utility is already running.", machine.ShownMessage);
                 }
+                Assert.False(waiting);
                 Thread.Sleep(500);
                 Assert.False(File.Exists(machine.UtilityLog));
             }

@@ -517,9 +517,6 @@ namespace ScanUtilityLauncher.ViewModels
             Action action = () => { this.MessageWindowViewModel.WindowCloseAction?.Invoke(); };
             this.MessageWindowViewModel.ShowDialogMessage(
                 message, EnumMessageType.Error, content, action);
-
-            // waitwindow visible.;
-            this.ShowSubWindowEvent?.Invoke(null, null);
         }
 
         /// <summary>
@@ -578,9 +575,6 @@ namespace ScanUtilityLauncher.ViewModels
             Action action = () => { this.MessageWindowViewModel.WindowCloseAction?.Invoke(); };
             this.MessageWindowViewModel.ShowDialogMessage(
                 message, EnumMessageType.Error, content, action);
-
-            // waitwindow visible.
-            this.ShowSubWindowEvent?.Invoke(null, null);
         }
         /// <summary>
         /// Show the Help Dialog.

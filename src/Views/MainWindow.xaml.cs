@@ -79,13 +79,9 @@ namespace ScanUtilityLauncher.Views
         /// </summary>
         private void showWaitWindow(object sender, EventArgs e)
         {
-            // An error message's button may have closed this window already.
-            if (this.IsVisible)
-            {
-                this.closeWaitWindow();
-                this.waitWindow = new WaitWindow { Owner = this };
-                this.waitWindow.Show();
-            }
+            this.closeWaitWindow();
+            this.waitWindow = new WaitWindow { Owner = this };
+            this.waitWindow.Show();
         }
 
         /// <summary>
