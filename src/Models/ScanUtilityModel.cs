@@ -234,7 +234,7 @@ namespace ScanUtilityLauncher.Models
                                     if (easyguide != null)
                                     {
                                         deviceInfo.ManualInstall = 4730;
-                                        // easyguide.Close()はしない
+                                        easyguide.Close();
                                     }
                                     else
                                     {
@@ -267,6 +267,8 @@ namespace ScanUtilityLauncher.Models
                                     }
                                 }
                             }
+                            // Each device's handle is released before the next device opens one.
+                            UIC_NativeMethods.UIController_Terminate(ref hHandle);
                         }
 
                         // The device is added whether or not the UIC calls succeeded.
@@ -805,6 +807,7 @@ namespace ScanUtilityLauncher.Models
                             if ((!string.IsNullOrEmpty(subKeyVal)) && (subKeyVal == targetDeviceVal))
                             {
                                 targetDeviceVal = subKey;
+                                env.Close();
                                 break;
                             }
                             else
@@ -892,7 +895,7 @@ namespace ScanUtilityLauncher.Models
                                     // not negative.
                                     if (!Int32.TryParse((string)targetMinDeviceVal.Substring(4, 3), out targetMinDeviceType) && !Int32.TryParse((string)targetMinDeviceVal.Substring(5, 2), out targetMinDeviceType))
                                     {
-                                        currDeviceType = 0;
+                                        targetMinDeviceType = 0;
                                     }
                                     // This picks the smallest TBL number above the current one.
                                     // For example, with current 120 and files numbered 110, 125
@@ -977,6 +980,7 @@ namespace ScanUtilityLauncher.Models
                             if ((!string.IsNullOrEmpty(subKeyVal)) && (subKeyVal == targetDeviceVal))
                             {
                                 targetDeviceVal = subKey;
+                                env.Close();
                                 break;
                             }
                             else
@@ -1078,6 +1082,7 @@ namespace ScanUtilityLauncher.Models
                             if ((!string.IsNullOrEmpty(subKeyVal)) && (subKeyVal == targetDeviceVal))
                             {
                                 targetDeviceVal = subKey;
+                                env.Close();
                                 break;
                             }
                             else
@@ -1146,7 +1151,7 @@ namespace ScanUtilityLauncher.Models
                                 // A file name that parses neither way keeps 0 and is never chosen.
                                 if (!Int32.TryParse((string)targetMinDeviceVal.Substring(4, 3), out targetMinDeviceType) && !Int32.TryParse((string)targetMinDeviceVal.Substring(5, 2), out targetMinDeviceType))
                                 {
-                                    currDeviceType = 0;
+                                    targetMinDeviceType = 0;
                                 }
                                 // For example, with current 7 and files numbered 5, 9 and 12,
                                 // number 9 is picked as the smallest above 7.
