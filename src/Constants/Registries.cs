@@ -8,9 +8,9 @@ namespace ScanUtilityLauncher.Constants
     public static class Registries
     {
         /// <summary>
-        /// Local-machine key of the scan utility.
+        /// Key of the scan utility, under the local machine and under the current user.
         /// </summary>
-        private const string APP_REGISTRY_KEY = "SOFTWARE\\Selnevel\\IJ Scan Utility";
+        public const string APP_REGISTRY_KEY = "SOFTWARE\\Selnevel\\IJ Scan Utility";
 
         /// <summary>
         /// Value that holds the full path of the scan utility executable.

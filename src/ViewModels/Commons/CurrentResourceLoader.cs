@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Resources;
 using Microsoft.Win32;
+using ScanUtilityLauncher.Constants;
 
 namespace ScanUtilityLauncher.ViewModels.Commons
 {
@@ -10,11 +11,6 @@ namespace ScanUtilityLauncher.ViewModels.Commons
     /// </summary>
     public static class CurrentResourceLoader
     {
-        /// <summary>
-        /// Per-user key of the program.
-        /// </summary>
-        private const string LANGUAGE_REGISTRY_KEY = "SOFTWARE\\Selnevel\\IJ Scan Utility";
-
         /// <summary>
         /// Value that holds the language's culture name.
         /// </summary>
@@ -45,7 +41,7 @@ namespace ScanUtilityLauncher.ViewModels.Commons
         /// </summary>
         public static void UpdateRegistryLanguage()
         {
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(LANGUAGE_REGISTRY_KEY))
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Registries.APP_REGISTRY_KEY))
             {
                 key.SetValue(LANGUAGE_VALUE, culture.Name);
             }
@@ -57,7 +53,7 @@ namespace ScanUtilityLauncher.ViewModels.Commons
         /// <returns>The stored language, or the UI culture when none is stored</returns>
         private static CultureInfo readRegistryLanguage()
         {
-            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(LANGUAGE_REGISTRY_KEY, false))
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(Registries.APP_REGISTRY_KEY, false))
             {
                 string name = (string)key?.GetValue(LANGUAGE_VALUE);
                 return name == null ? CultureInfo.CurrentUICulture : new CultureInfo(name);
