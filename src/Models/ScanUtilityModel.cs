@@ -215,12 +215,13 @@ namespace ScanUtilityLauncher.Models
                                 deviceInfo.LLDYear = UIC_NativeMethods.UIController_GetValue(hHandle, (int)UIC_UcmKey.SUL_UICONTROL_DEVCTRL_GETVALUE_LLD_YEAR);
                                 deviceInfo.WebManual = UIC_NativeMethods.UIController_GetValue(hHandle, (int)UIC_UcmKey.SUL_UICONTROL_DEVCTRL_GETVALUE_WEBMANUAL);
 
-                                // When WebManual is 5050 the registry check is skipped and
-                                // ManualInstall gets 4730, the same value given when the manual
-                                // key exists. Otherwise 4731 marks a missing key.
-                                if (deviceInfo.WebManual == 5050)
+                                // When WebManual is SU_WEBMANUAL_SUPPORT the registry check is
+                                // skipped and ManualInstall gets SU_MANUAL_INSTALLED, the same
+                                // value given when the manual key exists. Otherwise
+                                // SU_MANUAL_NOT_INSTALLED marks a missing key.
+                                if (deviceInfo.WebManual == Constants.UicDefinitions.SU_WEBMANUAL_SUPPORT)
                                 {
-                                    deviceInfo.ManualInstall = 4730;
+                                    deviceInfo.ManualInstall = Constants.UicDefinitions.SU_MANUAL_INSTALLED;
                                 }
                                 else
                                 {
@@ -233,12 +234,12 @@ namespace ScanUtilityLauncher.Models
 
                                     if (easyguide != null)
                                     {
-                                        deviceInfo.ManualInstall = 4730;
+                                        deviceInfo.ManualInstall = Constants.UicDefinitions.SU_MANUAL_INSTALLED;
                                         easyguide.Close();
                                     }
                                     else
                                     {
-                                        deviceInfo.ManualInstall = 4731;
+                                        deviceInfo.ManualInstall = Constants.UicDefinitions.SU_MANUAL_NOT_INSTALLED;
                                     }
                                 }
 

@@ -304,7 +304,7 @@ namespace ScanUtilityLauncher.ViewModels
             string webManualTyp = selectedDisplayName.WebManualTyp;
             // OpenSubKey returns null when the key does not exist, and then nothing is written;
             // the key is never created here.
-            RegistryKey componCommon = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Selnevel\IJ Scan Utility", true);
+            RegistryKey componCommon = Registry.CurrentUser.OpenSubKey(Registries.APP_REGISTRY_KEY, true);
 
             if (componCommon != null)
             {
@@ -587,7 +587,7 @@ namespace ScanUtilityLauncher.ViewModels
 
             // Only an exact match with this WebManual value opens the web manual; every other
             // value, including zero, goes to the locally installed viewer.
-            if(curDeviceName.WebManual == 5050)
+            if(curDeviceName.WebManual == UicDefinitions.SU_WEBMANUAL_SUPPORT)
             {
                 openWebManual(curDeviceName);
             }
@@ -723,14 +723,14 @@ namespace ScanUtilityLauncher.ViewModels
                     comboBoxItem.WebManualTyp = item.WebManualTyp;
 
                     // Icon choice is ordered: any Lfp value other than the one tested here picks
-                    // the LFP icon before DeviceType is looked at. Example: Lfp 5500 with
-                    // DeviceType 4620 gives Scanner_N, while Lfp 5500 with any other type gives
-                    // Scanner_SFS_N.
-                    if (item.Lfp != 5500)
+                    // the LFP icon before DeviceType is looked at. Example: Lfp SU_LFP_NOT_SUPPORT
+                    // with DeviceType SU_DEVICE_TYPE_MFP gives Scanner_N, while Lfp
+                    // SU_LFP_NOT_SUPPORT with any other type gives Scanner_SFS_N.
+                    if (item.Lfp != UicDefinitions.SU_LFP_NOT_SUPPORT)
                     {
                         comboBoxItem.ScannerIcon = "/Assets/Icons/Scanner_LFP_N.png";
                     }
-                    else if (item.DeviceType == 4620)
+                    else if (item.DeviceType == UicDefinitions.SU_DEVICE_TYPE_MFP)
                     {
                         comboBoxItem.ScannerIcon = "/Assets/Icons/Scanner_N.png";
                     }
@@ -793,7 +793,7 @@ namespace ScanUtilityLauncher.ViewModels
                     }
 
                     // Manual Install
-                    if (item.ManualInstall == 4730)
+                    if (item.ManualInstall == UicDefinitions.SU_MANUAL_INSTALLED)
                     {
                         // The help flag is only ever set to true, and only for this ManualInstall
                         // value; other values keep the item's default.
