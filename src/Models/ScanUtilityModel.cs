@@ -98,7 +98,7 @@ namespace ScanUtilityLauncher.Models
         private readonly XDeclaration SUL_UICOM_DECLARATION = new XDeclaration("1.0", "utf-8", null);
 
         // デバイスリスト
-        private List<DeviceInfo> m_DeviceList = new System.Collections.Generic.List<DeviceInfo>();
+        private List<DeviceInfo> m_DeviceList = new List<DeviceInfo>();
         /// <summary>
         /// Sent as the -f argument in both command formats used by Scan and ShowPreferencesDialog.
         /// </summary>
@@ -176,7 +176,7 @@ namespace ScanUtilityLauncher.Models
                         int iOffSet = i * 4;
                         // The value read is a pointer to an ANSI string, and that string becomes
                         // the device name.
-                        string targetDevice = System.Runtime.InteropServices.Marshal.PtrToStringAnsi((IntPtr)(int)System.Runtime.InteropServices.Marshal.PtrToStructure(pDeviceList + iOffSet, typeof(int)));
+                        string targetDevice = Marshal.PtrToStringAnsi((IntPtr)(int)Marshal.PtrToStructure(pDeviceList + iOffSet, typeof(int)));
 
                         // 各デバイスのUICUI.DLLが存在するかソフトレジスタから判定
                         if (!isExistCaddisFile(targetDevice, 0) || !isExistCaddisFile(targetDevice, 1))
@@ -254,7 +254,7 @@ namespace ScanUtilityLauncher.Models
                                 {
                                     // The count is fetched first so the array can be sized. The
                                     // native call then fills the array and may update num.
-                                    buttonInfo = new ScanUtilityModel.ButtonInfo[num];
+                                    buttonInfo = new ButtonInfo[num];
 
                                     if (UIC_NativeMethods.UIController_GetFunctionButton(hHandle, buttonInfo, ref num))
                                     {
@@ -837,7 +837,6 @@ namespace ScanUtilityLauncher.Models
                 RegistryKey productKey = Registry.LocalMachine.OpenSubKey(productRegistryKey, false);
                 if (productKey != null)
                 {
-                    string caddisDirPath;
                     if (mode == 0)
                     {
                         string val = (string)productKey.GetValue("CaddisLLDPath");
@@ -894,7 +893,7 @@ namespace ScanUtilityLauncher.Models
                                     // TryParse leaves targetMinDeviceType at 0 on failure, so an
                                     // unparsable file name is never chosen while currDeviceType is
                                     // not negative.
-                                    if (!Int32.TryParse((string)targetMinDeviceVal.Substring(4, 3), out targetMinDeviceType) && !Int32.TryParse((string)targetMinDeviceVal.Substring(5, 2), out targetMinDeviceType))
+                                    if (!Int32.TryParse(targetMinDeviceVal.Substring(4, 3), out targetMinDeviceType) && !Int32.TryParse(targetMinDeviceVal.Substring(5, 2), out targetMinDeviceType))
                                     {
                                         targetMinDeviceType = 0;
                                     }
@@ -1150,7 +1149,7 @@ namespace ScanUtilityLauncher.Models
                                 string targetMinDeviceVal = Path.GetFileName(dir);
 
                                 // A file name that parses neither way keeps 0 and is never chosen.
-                                if (!Int32.TryParse((string)targetMinDeviceVal.Substring(4, 3), out targetMinDeviceType) && !Int32.TryParse((string)targetMinDeviceVal.Substring(5, 2), out targetMinDeviceType))
+                                if (!Int32.TryParse(targetMinDeviceVal.Substring(4, 3), out targetMinDeviceType) && !Int32.TryParse(targetMinDeviceVal.Substring(5, 2), out targetMinDeviceType))
                                 {
                                     targetMinDeviceType = 0;
                                 }
