@@ -885,10 +885,10 @@ namespace ScanUtilityLauncher.Models
                                 // 機器ブロックの最小値
                                 int minDeviceType = int.MaxValue;
                                 // 下位から走査し、最小値が取りうる値よりも大きな場合は、DLLファイルのパス情報格納
-                                foreach (var dir in new List<string>(Directory.EnumerateFiles(programFilePath, "CNUI*.TBL", SearchOption.TopDirectoryOnly)))
+                                foreach (var tblFilePath in new List<string>(Directory.EnumerateFiles(programFilePath, "CNUI*.TBL", SearchOption.TopDirectoryOnly)))
                                 {
                                     int targetMinDeviceType = 0;
-                                    string targetMinDeviceVal = Path.GetFileName(dir);
+                                    string targetMinDeviceVal = Path.GetFileName(tblFilePath);
 
                                     // TryParse leaves targetMinDeviceType at 0 on failure, so an
                                     // unparsable file name is never chosen while currDeviceType is
@@ -1143,10 +1143,10 @@ namespace ScanUtilityLauncher.Models
                             // 機器ブロックの最小値
                             int minDeviceType = int.MaxValue;
                             // 下位から走査し、最小値が取りうる値よりも大きな場合は、DLLファイルのパス情報格納
-                            foreach (var dir in new List<string>(Directory.EnumerateFiles(programFilePath, "CNUI*.TBL", SearchOption.TopDirectoryOnly)))
+                            foreach (var tblFilePath in new List<string>(Directory.EnumerateFiles(programFilePath, "CNUI*.TBL", SearchOption.TopDirectoryOnly)))
                             {
                                 int targetMinDeviceType = 0;
-                                string targetMinDeviceVal = Path.GetFileName(dir);
+                                string targetMinDeviceVal = Path.GetFileName(tblFilePath);
 
                                 // A file name that parses neither way keeps 0 and is never chosen.
                                 if (!Int32.TryParse(targetMinDeviceVal.Substring(4, 3), out targetMinDeviceType) && !Int32.TryParse(targetMinDeviceVal.Substring(5, 2), out targetMinDeviceType))

@@ -298,10 +298,10 @@ namespace ScanUtilityLauncher.ViewModels
         {
             // The cast relies on DeviceComboBox having been built by createDeviceComboBox;
             // CurrentValue is the selected DeviceComboBoxItem.
-            var selectedDisplayName = ((ComboBoxControlViewModel<DeviceComboBoxItem>)this.DeviceComboBox).CurrentValue;
+            var selectedDevice = ((ComboBoxControlViewModel<DeviceComboBoxItem>)this.DeviceComboBox).CurrentValue;
             // These are the same codes that openWebManual places in its DEV and TYP parameters.
-            string webManualDev = selectedDisplayName.WebManualDev;
-            string webManualTyp = selectedDisplayName.WebManualTyp;
+            string webManualDev = selectedDevice.WebManualDev;
+            string webManualTyp = selectedDevice.WebManualTyp;
             // OpenSubKey returns null when the key does not exist, and then nothing is written;
             // the key is never created here.
             RegistryKey componCommon = Registry.CurrentUser.OpenSubKey(Registries.APP_REGISTRY_KEY, true);
@@ -583,17 +583,17 @@ namespace ScanUtilityLauncher.ViewModels
         private void showHelpDialog(object args)
         {
             // The selected item's WebManual field decides which manual source opens.
-            var curDeviceName = ((ComboBoxControlViewModel<DeviceComboBoxItem>)this.DeviceComboBox).CurrentValue;
+            var currentDevice = ((ComboBoxControlViewModel<DeviceComboBoxItem>)this.DeviceComboBox).CurrentValue;
 
             // Only an exact match with this WebManual value opens the web manual; every other
             // value, including zero, goes to the locally installed viewer.
-            if(curDeviceName.WebManual == UicDefinitions.SU_WEBMANUAL_SUPPORT)
+            if(currentDevice.WebManual == UicDefinitions.SU_WEBMANUAL_SUPPORT)
             {
-                openWebManual(curDeviceName);
+                openWebManual(currentDevice);
             }
             else
             {
-                openLocalManual(curDeviceName);
+                openLocalManual(currentDevice);
             }
         }
 
