@@ -380,7 +380,7 @@ namespace ScanUtilityLauncher.Models
             string dirPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
             string xmlFilePath = dirPath + dirText + SUL_PREFERENCES_FILENAME_XML;
             string datFilePath = dirPath + dirText + SUL_PREFERENCES_FILENAME_DAT;
-            #endregion // ResourceHandling
+            #endregion
 
             // XML優先
             if (File.Exists(xmlFilePath))
@@ -654,7 +654,7 @@ namespace ScanUtilityLauncher.Models
             // The path is built by concatenation, and the directory is not created here. If it
             // does not exist, Save throws, the error is logged, and nothing is written.
             string filePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + dirText + SUL_PREFERENCES_FILENAME_XML;
-            #endregion // ResourceHandling
+            #endregion
 
             // The whole file is replaced with a single Property root holding only the device name,
             // the exact shape GetStoredDevice reads back.
@@ -778,10 +778,8 @@ namespace ScanUtilityLauncher.Models
                 string deviceRegistryKey = string.Empty;
                 string caddisFilePath = string.Empty;
 
-                #region ResourceHandling
                 deviceRegistryKey = "SOFTWARE\\Selnevel\\ScanGear\\Devices";
                 caddisFilePath = IJ_SUL_PROGRAMFILES_DIR;
-                #endregion // ResourceHandling
 
                 // ネットワークプリンタ判別（_Network文字をカットする
                 targetDeviceVal = Regex.Replace(targetDeviceVal, "_network", "", RegexOptions.IgnoreCase);
@@ -954,10 +952,8 @@ namespace ScanUtilityLauncher.Models
                 string deviceRegistryKey = string.Empty;
                 string caddisFilePath = string.Empty;
 
-                #region ResourceHandling
                 deviceRegistryKey = "SOFTWARE\\Selnevel\\ScanGear\\Devices";
                 caddisFilePath = IJ_SUL_PROGRAMFILES_DIR;
-                #endregion // ResourceHandling
 
                 // ネットワークプリンタ判別（_Network文字をカットする
                 targetDeviceVal = Regex.Replace(targetDeviceVal, "_network", "", RegexOptions.IgnoreCase);
@@ -1056,10 +1052,8 @@ namespace ScanUtilityLauncher.Models
                 string deviceRegistryKey = string.Empty;
                 string caddisFilePath = string.Empty;
 
-                #region ResourceHandling
                 deviceRegistryKey = "SOFTWARE\\Selnevel\\ScanGear\\Devices";
                 caddisFilePath = IJ_SUL_PROGRAMFILES_DIR;
-                #endregion // ResourceHandling
 
                 // ネットワークプリンタ判別（_Network文字をカットする
                 targetDeviceVal = Regex.Replace(targetDeviceVal, "_network", "", RegexOptions.IgnoreCase);
